@@ -17,7 +17,8 @@ namespace Mandelbrot {
     private const double   START_REAL_LEFT = -2.5;
     private const double   START_REAL_RIGHT = 1.5;
     private const float    TOUR_DT = 0.005F;
-    private static readonly Color ZOOM_BOX_COLOR = Color.Aqua;
+    // The 3D view draws the zoom box in the same colour.
+    internal static readonly Color ZOOM_BOX_COLOR = Color.Aqua;
 
     private ImageData      m_currentImageData;
     private SetTypeEnum    m_currentSetType;
@@ -334,8 +335,11 @@ namespace Mandelbrot {
         SetWaitCursor();
         image.SetImagePixelCountsForNewMaxCount(m_stopwatch, previousMaxCount, m_currentSetType);
         UnsetWaitCursor();
+        ShowImage(image);
       }
-      ShowImage(image);
+      else {
+        TxtMaxCount.Text = previousMaxCount.ToString();
+      }
     } // SetMaxCountFromBox
 
     private void ToggleSetType() {

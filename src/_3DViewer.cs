@@ -18,7 +18,6 @@ namespace Mandelbrot
         private const float SHEAR           = 0.25F;    // share of the width the back row moves right
         private const float ELEVATION_SCALE = 0.4F;     // highest elevation as a share of the height
         private const int   ANIMATION_STEPS = 20;
-        private static readonly Color ZOOM_BOX_COLOR = Color.Aqua;
 
         private ImageData m_image;
         private int m_width;
@@ -110,7 +109,7 @@ namespace Mandelbrot
                         for( int sy = Math.Max(top.Y, 0); sy <= bottom.Y && sy < m_height; sy++)
                         {
                             int i               = sy * m_width + top.X;
-                            screen[i]           = ( sy == top.Y && IsOnBox(box, x, y)) ? ZOOM_BOX_COLOR.ToArgb() : color;
+                            screen[i]           = ( sy == top.Y && IsOnBox(box, x, y)) ? FormMain.ZOOM_BOX_COLOR.ToArgb() : color;
                             m_imagePixels[i]    = y * m_width + x;
                         }
                     }

@@ -159,7 +159,7 @@ namespace Mandelbrot
                     gr.DrawLine(Pens.Green, m_pt1, m_pt2);
                     gr.DrawLine(Pens.Blue, m_pt2, m_pt3);
 
-                    Brush b = new SolidBrush(Color.Yellow);
+                    Brush b = Brushes.Yellow;
                     DrawDot(gr, m_pt0, b);
                     DrawDot(gr, m_pt1, b);
                     DrawDot(gr, m_pt2, b);

@@ -38,6 +38,7 @@ namespace Mandelbrot
                 Point lineX2 = new Point(origin.X, image.Height);
                 g.DrawLine(p, lineX1, lineX2);
             }
+            p.Dispose();
         }
     } // end of class
 }

@@ -39,13 +39,14 @@ namespace Mandelbrot {
 
     private void GetFields() {
       // The number is set to zero first, and both parts are assigned only after both parse. If
-      // either field fails, the result is 0 + 0i.
+      // either field fails, the dialog stays open for a correction.
       m_number = new ComplexNumber(0.0, 0.0);
       try {
         double real = Convert.ToDouble(TxtReal.Text);
         double imaginary = Convert.ToDouble(TxtImaginary.Text);
         m_number.Real = real;
         m_number.Imaginary = imaginary;
+        DialogResult = DialogResult.OK;
       }
       catch { }
     } // GetFields
@@ -58,7 +59,7 @@ namespace Mandelbrot {
     } // SetFields
 
     /// <summary>
-    /// Wired to OK only. Cancel never reads the fields, so Number keeps the initial copy.
+    /// Wired to OK only. Cancel never reads the fields; callers read Number only after OK.
     /// </summary>
     private void BtnOrbitStart_Click(object sender, EventArgs e) {
       GetFields();
@@ -125,7 +126,7 @@ namespace Mandelbrot {
       // 
       // BtnOK
       // 
-      this.BtnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+      this.BtnOK.DialogResult = System.Windows.Forms.DialogResult.None;
       this.BtnOK.Location = new System.Drawing.Point(276, 49);
       this.BtnOK.Name = "BtnOK";
       this.BtnOK.Size = new System.Drawing.Size(75, 23);

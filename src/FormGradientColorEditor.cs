@@ -103,8 +103,9 @@ namespace Mandelbrot {
     /// box.
     /// </summary>
     private void SetPic(int colorNum) {
-      Graphics g = Graphics.FromImage(m_colorImage[colorNum - 1]);
-      g.Clear(m_color[colorNum - 1]);
+      using (Graphics g = Graphics.FromImage(m_colorImage[colorNum - 1])) {
+        g.Clear(m_color[colorNum - 1]);
+      }
 
       if (colorNum == 1) PicColor1.Image = m_colorImage[0];
       else if (colorNum == 2) PicColor2.Image = m_colorImage[1];
@@ -121,15 +122,18 @@ namespace Mandelbrot {
       for (int x = 1; x < maxX; x++) {
         Color gradientColor = Utility.GetGradientColor(m_color[0], m_color[1], x, m_gradientWidth);
 
-        g.DrawLine(new Pen(gradientColor, 1),
-                   new Point(x, 0),
-                   new Point(x, maxY));
+        using (Pen pen = new Pen(gradientColor, 1)) {
+          g.DrawLine(pen,
+                     new Point(x, 0),
+                     new Point(x, maxY));
+        }
       }
 
       // The drag handle sits at x equal to the gradient width, so a handle pixel maps directly to
       // a width.
       m_gradWidthVertex.SetRectangle(new Point(m_gradientWidth, maxY / 2));
       m_gradWidthVertex.Draw(g);
+      g.Dispose();
       SetNudGradientWidth();
       PicGradient.Image = m_gradientImage;
 

@@ -142,9 +142,10 @@ namespace Mandelbrot {
     } // DoEvents
 
     /// <summary>
-    /// [0] is the colour for points in the set; [i] runs through the gradient.
+    /// [0] is the colour for points in the set; [i] runs through the gradient. Returns the new
+    /// palette.
     /// </summary>
-    public void SetColorPalette(SetTypeEnum setType) {
+    public Color[] SetColorPalette(SetTypeEnum setType) {
       int i = (int)setType;
       Color[] palette = new Color[PALETTE_SIZE];
       palette[0] = m_setColor[i];
@@ -152,6 +153,7 @@ namespace Mandelbrot {
         palette[count] = Utility.GetGradientColor(m_gradientColor1[i], m_gradientColor2[i], count, m_gradientWidth[i]);
       }
       m_palettes[i] = palette;
+      return palette;
     } // SetColorPalette
 
     /// <summary>

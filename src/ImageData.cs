@@ -562,7 +562,10 @@ namespace Mandelbrot
             Point p1            = GetPointFromComplex(upperLeft);
             Point p2            = GetPointFromComplex(lowerRight);
             Rectangle rectangle = new Rectangle(p1.X + offset.X, p1.Y + offset.Y, p2.X - p1.X, p2.Y - p1.Y);
-            g.DrawRectangle(new Pen(Color.Aqua, 2), rectangle);
+            using (Pen pen = new Pen(Color.Aqua, 2))
+            {
+                g.DrawRectangle(pen, rectangle);
+            }
         }
  
         //*****************************************************************************
@@ -931,7 +934,7 @@ namespace Mandelbrot
             {
                 if( palette == null)
                 {
-                    m_mainForm.SetColorPalette(setType);
+                    palette = m_mainForm.SetColorPalette(setType);
                 }
 
                 if( ( setType == SetTypeEnum.JULIA) && (seeThroughToMandelbrot == true))
@@ -965,46 +968,52 @@ namespace Mandelbrot
                 else
                     setRows         = JuliaRows;
 
-                Parallel.For( 0, heightInPixels, y =>
+                try
                 {
-                    // Stride can exceed width times bytes per pixel because of row padding, so
-                    // each row is addressed through Stride. Each row is written by only one task,
-                    // so the parallel writes do not overlap.
-                    Byte* currentLine   = PtrFirstPixel + y * bmpData.Stride;
-                    int ix              = 0;
-                    Color c;
-
-                    for( int x = 0; x < widthInPixels; x++)
+                    Parallel.For( 0, heightInPixels, y =>
                     {
-                        int iterationCount  = setRows[y].Pixels[x];
-                        // Count 0 marks a pixel that never escaped and maps to palette[0]; escaped
-                        // counts fold into 1..1024 via & 0x3FF, so palettes need at least 1025
-                        // entries. Example: 1500 & 0x3FF = 476, giving index 477.
-                        iterationCount      = ( ( iterationCount == 0) ? 0 : (iterationCount & 0x3FF) + 1);
+                        // Stride can exceed width times bytes per pixel because of row padding, so
+                        // each row is addressed through Stride. Each row is written by only one task,
+                        // so the parallel writes do not overlap.
+                        Byte* currentLine   = PtrFirstPixel + y * bmpData.Stride;
+                        int ix              = 0;
+                        Color c;
 
-                        if( (seeThroughToMandelbrot == true) && (iterationCount == 0) && (setType == SetTypeEnum.JULIA))
-                        {// Get Mandelbrot Set color
-                            iterationCount  = m_mandelbrotRows[y].Pixels[x];
-                            iterationCount  = ( ( iterationCount == 0) ? 0 : (iterationCount & 0x3FF) + 1);
-                            c               = mandelbrotPalette[iterationCount];
-                        }
-                        else
-                        {// Get this set color
-                            c               = palette[iterationCount];
-                        }
+                        for( int x = 0; x < widthInPixels; x++)
+                        {
+                            int iterationCount  = setRows[y].Pixels[x];
+                            // Count 0 marks a pixel that never escaped and maps to palette[0]; escaped
+                            // counts fold into 1..1024 via & 0x3FF, so palettes need at least 1025
+                            // entries. Example: 1500 & 0x3FF = 476, giving index 477.
+                            iterationCount      = ( ( iterationCount == 0) ? 0 : (iterationCount & 0x3FF) + 1);
 
-                        currentLine[ix + 0] = c.B;                 
-                        currentLine[ix + 1] = c.G;                     
-                        currentLine[ix + 2] = c.R;
-                        // Four bytes are always written per pixel, so this loop assumes a 32
-                        // bits-per-pixel format; ix still advances by bytesPerPixel.
-                        currentLine[ix + 3] = 255; //alpha
-                        ix += bytesPerPixel;
-                    }
-                });
-        
-                // Unlock the bits.
-                image.UnlockBits(bmpData);
+                            if( (seeThroughToMandelbrot == true) && (iterationCount == 0) && (setType == SetTypeEnum.JULIA))
+                            {// Get Mandelbrot Set color
+                                iterationCount  = m_mandelbrotRows[y].Pixels[x];
+                                iterationCount  = ( ( iterationCount == 0) ? 0 : (iterationCount & 0x3FF) + 1);
+                                c               = mandelbrotPalette[iterationCount];
+                            }
+                            else
+                            {// Get this set color
+                                c               = palette[iterationCount];
+                            }
+
+                            currentLine[ix + 0] = c.B;                 
+                            currentLine[ix + 1] = c.G;                     
+                            currentLine[ix + 2] = c.R;
+                            // Four bytes are always written per pixel, so this loop assumes a 32
+                            // bits-per-pixel format; ix still advances by bytesPerPixel.
+                            currentLine[ix + 3] = 255; //alpha
+                            ix += bytesPerPixel;
+                        }
+                    });
+                }
+                finally
+                {
+                    // Unlock the bits, also when a row throws, so the image can be drawn again.
+                    image.UnlockBits(bmpData);
+                    isImageLocked = false;
+                }
             }
 
             isImageLocked = false;

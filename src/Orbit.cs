@@ -173,8 +173,10 @@ namespace Mandelbrot
         {
             if (m_croppedLines != null)
             {
-                Pen p = new Pen(Color.Yellow, 2);
-                Utility.DrawLines(g, p, m_croppedLines, m_numToDraw);
+                using (Pen p = new Pen(Color.Yellow, 2))
+                {
+                    Utility.DrawLines(g, p, m_croppedLines, m_numToDraw);
+                }
             }
             DrawStartBox(g);
         }

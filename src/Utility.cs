@@ -72,7 +72,7 @@ namespace Mandelbrot
 
 		public static bool IsPointInsideRectangle(PointD p, Rectangle r)
 		{
-		    bool outp = IsValueBetween(p.X, 0,r.Width) && IsValueBetween(p.Y, 0, r.Height);
+		    bool outp = IsValueBetween(p.X, r.Left, r.Right) && IsValueBetween(p.Y, r.Top, r.Bottom);
 		    return outp;
 		}
 

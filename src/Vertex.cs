@@ -97,9 +97,9 @@ namespace Mandelbrot
 			p.Y -= correction;
 			Size ourSize = new Size(VERTEX_SIZE, VERTEX_SIZE);
 
-			// The drawn box sits one pixel further up and left than the saved box, so a later Move
-			// starts from the saved position.
-			m_rectangle = new Rectangle(new Point(p.X - 1, p.Y - 1), ourSize);
+			// The drawn box and the saved box are the same, so a later Move starts from where the
+			// box is drawn.
+			m_rectangle = new Rectangle(p, ourSize);
 			m_savedRectangle = new Rectangle(p, ourSize);
 		}
 

@@ -28,6 +28,7 @@ namespace Mandelbrot
         private bool m_isShowingElevation;
         private bool m_isShowingZoomBox;
         private bool m_isAnimatingDraw;
+        private Vertex m_orbitStart;    // kept, so that no pen or brush is made for each draw
 
         //*****************************************************************************
         public _3DViewer(ImageData image, int width, int height)
@@ -37,6 +38,7 @@ namespace Mandelbrot
             m_height        = height;
             m_3DImage       = new Bitmap(width, height, PixelFormat.Format32bppArgb);
             m_imagePixels   = new int[width * height];
+            m_orbitStart    = new Vertex();
         }
 
         //*****************************************************************************
@@ -160,10 +162,10 @@ namespace Mandelbrot
             {
                 g.DrawLine(pen, Project(line.P1, showElevation, rows, maxCount), Project(line.P2, showElevation, rows, maxCount));
             }
+            pen.Dispose();
 
-            Vertex start = new Vertex();
-            start.SetRectangle(Project(m_image.GetPointDFromComplex(orbit.OrbitStart.Location), showElevation, rows, maxCount));
-            start.Draw(g);
+            m_orbitStart.SetRectangle(Project(m_image.GetPointDFromComplex(orbit.OrbitStart.Location), showElevation, rows, maxCount));
+            m_orbitStart.Draw(g);
         }
 
         //-----------------------------------------------------------------------------

@@ -28,6 +28,12 @@ namespace Mandelbrot.Tests
                 Assert.Contains(form.CurrentImageData.GetComplexFromPoint(p).ToString(), status);
                 Assert.Contains("Count: " + form.CurrentImageData.GetIterationCountForPoint(p, SetTypeEnum.MANDELBROT), status);
                 Assert.Contains("Max Count: 1000", status);
+
+                // Handed no palette, ColorImage colours with the one the window builds for the set type.
+                Bitmap bitmap = new Bitmap(form.CurrentImageData.Width, form.CurrentImageData.Height);
+                bool isImageLocked = false;
+                form.CurrentImageData.ColorImage(bitmap, null, null, ref isImageLocked, false, SetTypeEnum.MANDELBROT);
+                Assert.Equal(Ui.At(form, Outside).ToArgb(), bitmap.GetPixel(p.X, p.Y).ToArgb());
             }
         }
 

@@ -69,7 +69,7 @@ namespace Mandelbrot
             m_height                    = height;
             m_width                     = width;
             m_screenRectangle           = new Rectangle(0, 0, width, height);
-            m_aspectRatio               = (float)width / (float)height;
+            m_aspectRatio               = (float)width / height;
             m_mandelbrotMaxCount        = mandelbrotMaxCount;
             m_juliaSetMaxCount          = juliaSetMaxCount;
 
@@ -666,10 +666,10 @@ namespace Mandelbrot
 
             for( int y = 0; y < this.Height; y++)
             {
-                double zi = imaginaryStart + (double)y * deltaImaginary;
+                double zi = imaginaryStart + y * deltaImaginary;
                 for( int x = 0; x < this.Width; x++)
                 {
-                    double zr = realStart + (double)x * deltaReal;
+                    double zr = realStart + x * deltaReal;
                     m_complexPoints[x, y] = new ComplexNumber(zr, zi);
                 }
             }
@@ -680,7 +680,7 @@ namespace Mandelbrot
         {
             //constant for this mandelbrot
             double realDistance = (LowerRight.Real - UpperLeft.Real);
-            double deltaReal    = realDistance / (double)Width;
+            double deltaReal    = realDistance / Width;
             return deltaReal;
         }
 
@@ -689,7 +689,7 @@ namespace Mandelbrot
         {
             //constant for this mandelbrot
             double imaginaryDistance = (LowerRight.Imaginary - UpperLeft.Imaginary);
-            double deltaImaginary    = imaginaryDistance / (double)Height;
+            double deltaImaginary    = imaginaryDistance / Height;
             return deltaImaginary;
         }
 

@@ -154,8 +154,8 @@ namespace Mandelbrot
         {
             if (m_croppedLines != null)
             {
-                double dx =  (moveVector.X);
-                double dy =  (moveVector.Y);
+                double dx = moveVector.X;
+                double dy = moveVector.Y;
                 Parallel.For(0, m_croppedLines.Length,
                     (int i) =>
                     {
@@ -203,7 +203,7 @@ namespace Mandelbrot
 				m_linePoints = image.GetOrbitLines(this.OrbitStart.Location, localMaxSize, setType);
 				// Segments are clipped to the image area; fully hidden ones are dropped, so
 				// CroppedLines may be shorter than the path.
-				RectangleF rect = new RectangleF((float)0.0, (float)0.0, (float)image.Width, (float)image.Height);
+				RectangleF rect = new RectangleF(0, 0, image.Width, image.Height);
 				List<LineD> lines = new List<LineD>();
 
 				if (m_linePoints != null && m_linePoints.Length > 1)

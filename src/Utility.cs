@@ -60,7 +60,7 @@ namespace Mandelbrot
 
             // Only the fractional part of count/gradientWidth is used, so colours repeat every
             // gradientWidth counts; count 15 and width 10 gives frac 0.5, the midpoint colour.
-            double dval = (double)count / (double)gradientWidth;
+            double dval = (double)count / gradientWidth;
             double frac = dval - Math.Truncate(dval);
 
             int red = (int)(r1 + (r2 - r1) * frac);
@@ -294,7 +294,7 @@ namespace Mandelbrot
 		{
 			// Size should be odd to centre on p; size 5 starts 2 pixels before it.
 			int correction = (size - 1) / 2;
-			gr.FillRectangle(b, new RectangleF((float)p.X - correction, (float)p.Y - correction, (float)size, (float)size));
+			gr.FillRectangle(b, new RectangleF((float)p.X - correction, (float)p.Y - correction, size, size));
 		}
 
 		public static void DrawLine(Graphics g, Pen p, PointD p1, PointD p2)

@@ -180,7 +180,7 @@ namespace Mandelbrot
         private Point Project(int x, int y, float elevation)
         {
             // depth is 0 for the front (bottom) row and 1 for the back (top) row.
-            float depth = (float)(m_height - 1 - y) / (float)(m_height - 1);
+            float depth = (float)(m_height - 1 - y) / (m_height - 1);
             float sx    = x * (1 - SHEAR) + depth * SHEAR * (m_width - 1);
             float sy    = (m_height - 1) * (1 - depth * DEPTH_SCALE) - elevation;
             return new Point((int)sx, (int)sy);

@@ -172,9 +172,7 @@ namespace Mandelbrot
 
             // A point that never escapes within max steps returns 0, so callers cannot tell it
             // apart from a count of zero. The stored IterationCount still holds max.
-            int nRetValue = (m_iterationCount == max) ? 0 : m_iterationCount;
-
-            return nRetValue;
+            return (m_iterationCount == max) ? 0 : m_iterationCount;
         }
 
         /// <summary>
@@ -206,9 +204,7 @@ namespace Mandelbrot
                 m_iterationCount++;
             }
 
-            int nRetValue = (m_iterationCount == max) ? 0 : m_iterationCount;
-
-            return nRetValue;
+            return (m_iterationCount == max) ? 0 : m_iterationCount;
         }
 
         /// <summary>
@@ -232,9 +228,7 @@ namespace Mandelbrot
                 m_iterationCount++;
             }
 
-            int nRetValue = (m_iterationCount == max) ? 0 : m_iterationCount;
-
-            return nRetValue;
+            return (m_iterationCount == max) ? 0 : m_iterationCount;
         }
 
         /// <summary>
@@ -280,7 +274,7 @@ namespace Mandelbrot
 
         public List<ComplexNumber> GetJuliaOrbit(ComplexNumber c, int max)
         {
-            List<ComplexNumber> lstZn = new List<ComplexNumber>(); ;
+            List<ComplexNumber> lstZn = new List<ComplexNumber>();
             // The list begins with this point itself, so it holds one more entry than the steps
             // taken. This is the same object, not a copy.
             lstZn.Add(this);

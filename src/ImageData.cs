@@ -680,8 +680,7 @@ namespace Mandelbrot
         {
             //constant for this mandelbrot
             double realDistance = (LowerRight.Real - UpperLeft.Real);
-            double deltaReal    = realDistance / Width;
-            return deltaReal;
+            return realDistance / Width;
         }
 
         //*****************************************************************************
@@ -689,8 +688,7 @@ namespace Mandelbrot
         {
             //constant for this mandelbrot
             double imaginaryDistance = (LowerRight.Imaginary - UpperLeft.Imaginary);
-            double deltaImaginary    = imaginaryDistance / Height;
-            return deltaImaginary;
+            return imaginaryDistance / Height;
         }
 
         //*****************************************************************************
@@ -1042,8 +1040,7 @@ namespace Mandelbrot
 
             for(int i = 0; i < numEntries; i++)
             {
-                PointD p    = GetPointDFromComplex(orbit[i]);
-                orbitPoints[i] = p;
+                orbitPoints[i] = GetPointDFromComplex(orbit[i]);
             }
 
             return orbitPoints;

@@ -50,8 +50,7 @@ namespace Mandelbrot
 
         public override string ToString()
         {
-            string outp = m_p1.ToString() + " : " + m_p2.ToString();
-            return outp;
+            return m_p1.ToString() + " : " + m_p2.ToString();
         }
 
         public void Draw(Graphics g, Pen p)

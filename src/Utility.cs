@@ -21,8 +21,7 @@ namespace Mandelbrot
 		    else if (nx >= width) nx = width - 1;
 		    if (ny < 0) ny = 0;
 		    else if (ny >= height) ny = height - 1;
-		    Point outp = new Point(nx, ny);
-		    return outp;
+		    return new Point(nx, ny);
 		}
 
 		public static Point GetValidPoint(PointD pd, int width, int height)
@@ -45,8 +44,7 @@ namespace Mandelbrot
 		    long dl = (long) (decimalValue * 1e17);
 		    string prefix = value < 0.0 ? negativePrefix : positivePrefix;
 		    string fld = dl.ToString("00000000000000000");
-		    string outp = prefix + intvalue.ToString() + "." + fld;
-		    return outp;
+		    return prefix + intvalue.ToString() + "." + fld;
 		}
 
 		public static Color GetGradientColor(Color color1, Color color2, int count, int gradientWidth)
@@ -66,14 +64,12 @@ namespace Mandelbrot
             int red = (int)(r1 + (r2 - r1) * frac);
             int green = (int)(g1 + (g2 - g1) * frac);
             int blue = (int)(b1 + (b2 - b1) * frac);
-            Color outp = Color.FromArgb(red, green, blue);
-			return outp;
+            return Color.FromArgb(red, green, blue);
 		}
 
 		public static bool IsPointInsideRectangle(PointD p, Rectangle r)
 		{
-		    bool outp = IsValueBetween(p.X, r.Left, r.Right) && IsValueBetween(p.Y, r.Top, r.Bottom);
-		    return outp;
+		    return IsValueBetween(p.X, r.Left, r.Right) && IsValueBetween(p.Y, r.Top, r.Bottom);
 		}
 
 		public static LineD IntersectionLineWithOnePointInside(RectangleF r, PointD insidePoint, PointD outsidePoint, LineD line)
@@ -246,8 +242,7 @@ namespace Mandelbrot
 		public static bool IsValueBetween(double value, double a, double b)
 		{
 		    // Bounds may be given in either order; ends count as inside.
-		    bool outp = (a <= value && value <= b) || (b <= value && value <= a);
-		    return outp;
+		    return (a <= value && value <= b) || (b <= value && value <= a);
 		}
 
 		public static double GetValueBetween(double value, double min, double max)
@@ -299,8 +294,7 @@ namespace Mandelbrot
 
 		public static void DrawLine(Graphics g, Pen p, PointD p1, PointD p2)
 		{
-			LineD line = new LineD(p1, p2);
-			line.Draw(g, p);
+			new LineD(p1, p2).Draw(g, p);
 		}
 
 		public static void DrawLines(Graphics g, Pen p, LineD[] lines, int numToDraw)
@@ -320,8 +314,7 @@ namespace Mandelbrot
 			// Width and height must exceed 200, otherwise Next throws.
 			int x = r.Next(100, width - 100);
 			int y = r.Next(100, height - 100);
-			PointF outp = new PointF(x, y);
-			return outp;
+			return new PointF(x, y);
 		}
 
 		public static string Last(string text, int numChars)

@@ -127,8 +127,7 @@ namespace Mandelbrot
 
         public bool IsVisible(Point p)
         {
-            bool outp = m_rectangle.Contains(p);
-            return outp;
+            return m_rectangle.Contains(p);
         }
 
     }  // end of class

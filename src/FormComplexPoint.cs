@@ -61,9 +61,9 @@ namespace Mandelbrot {
     /// <summary>
     /// Wired to OK only. Cancel never reads the fields; callers read Number only after OK.
     /// </summary>
-    private void BtnOrbitStart_Click(object sender, EventArgs e) {
+    private void BtnOK_Click(object sender, EventArgs e) {
       GetFields();
-    } // BtnOrbitStart_Click
+    } // BtnOK_Click
 
     /// <summary>
     /// Clean up any resources being used.
@@ -133,7 +133,7 @@ namespace Mandelbrot {
       this.BtnOK.TabIndex = 4;
       this.BtnOK.Text = "OK";
       this.BtnOK.UseVisualStyleBackColor = true;
-      this.BtnOK.Click += new System.EventHandler(this.BtnOrbitStart_Click);
+      this.BtnOK.Click += new System.EventHandler(this.BtnOK_Click);
       // 
       // BtnCancel
       // 

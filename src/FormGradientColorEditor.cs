@@ -56,13 +56,13 @@ namespace Mandelbrot {
       
       // Sets the drawable width: the picture box becomes 1025 + 3 = 1028 pixels, so the maximum
       // gradient width below is 1028 - 3 = 1025.
-      const int gradientWidth1 = 1025;
-      PicGradient.Width = gradientWidth1 + 3;
+      const int maxGradientWidth = 1025;
+      PicGradient.Width = maxGradientWidth + 3;
       // Title bar and border height, so the client area can be sized to end one margin below the
       // buttons.
       int chromeHt = this.Height - this.ClientRectangle.Height;
       // Example: 1025 + 4 * 12 = 1073 pixels wide.
-      this.Width = gradientWidth1 + 4 * PicGradient.Left;
+      this.Width = maxGradientWidth + 4 * PicGradient.Left;
       this.Height = chromeHt + this.BtnCancel.Bottom + this.PicGradient.Top;
       // Shifts the buttons so Cancel's right edge lines up with the resized gradient box. From the
       // designer sizes this is 1040 - 1046 = -6.
